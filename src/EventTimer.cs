@@ -34,5 +34,6 @@ public class EventTimer : MonoBehaviour
 
     public void selfDestroy(float time)
     {
+        Destroy(gameObject, time);
     }
 }

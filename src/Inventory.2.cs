@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using TMPro;
-public class Inventory : MonoBehaviour
+public partial class Inventory : MonoBehaviour
 {
     [Header("Left Panel")]
     public Transform healthScrollViewContents;
@@ -15,16 +15,10 @@ public class Inventory : MonoBehaviour
     public GameObject armorPlateScrollViewPrefab;
     public GameObject bulletBox556ScrollViewPrefab;
 
-    [Header("Right Panel")]
-    public Transform weapon1;
-    public Transform weapon2;
-    public Button weapon1_drop_btn;
-    public Button weapon2_drop_btn;
-
     [Header("Dragging")]
     public Transform canvas;
     private GameObject draggingGO;
-    public void updateInventory(List<lootsListItem> lootList)
+    void updateHealthAndAmmo(List<lootsListItem> lootList)
     {
         lootList = (from item in lootList orderby item.count ascending select item).ToList();
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class Inventory : MonoBehaviour
+public partial class Inventory : MonoBehaviour
 {
 
     public float heightPerItem = 120;
@@ -42,6 +42,7 @@ public class Inventory : MonoBehaviour
 
     public void updateInventory(List<lootsListItem> list)
     {
+        updateHealthAndAmmo(list);
         lootList = new List<lootsListItem>();
 
         if (items.Length < list.Count)

@@ -8,4 +8,5 @@ public class PickupItem : ScriptableObject
     public AudioClip pickupSFX;
     public string name;
     public bool usable;
+    public string tag;
 }

@@ -5,6 +5,7 @@ public class lootsListItem
 {
     public PickupItem item;
     public int count;
+    public TMPro.TextMeshProUGUI quantityText;
     public lootsListItem(PickupItem _item, int _count)
     {
         item = _item;
