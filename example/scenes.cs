@@ -181,6 +181,7 @@ public static class scenes
             w.decal = decal;
             w.blood = blood;
             w.mask = pc.weaponMask;
+            w.OnFire = new UnityEngine.Events.UnityEvent();
             w.weaponInBack = make(data.Name + "InBack", player).at(x, 1.4f, -0.2f).hidden().transform;
             return w;
         }

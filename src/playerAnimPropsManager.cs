@@ -9,7 +9,7 @@ public class playerAnimPropsManager : MonoBehaviour
     public void takeMagToHand()
     {
         Debug.Log("TAKING MAG TO HAND");
-        player.weapons[(player.curSlotNumber - 1)].mag.SetActive(false);
+        (player.curSlotNumber == 1 ? player.slot1 : player.slot2).mag.SetActive(false);
         fakeMagInHand.SetActive(true);
         AudioSource.PlayClipAtPoint(magOut, transform.position);
     }
@@ -24,7 +24,7 @@ public class playerAnimPropsManager : MonoBehaviour
     public void reloadMag()
     {
         fakeMagInHand.SetActive(false);
-        player.weapons[(player.curSlotNumber - 1)].mag.SetActive(true);
+        (player.curSlotNumber == 1 ? player.slot1 : player.slot2).mag.SetActive(true);
         AudioSource.PlayClipAtPoint(magIn, transform.position);
 
     }
