@@ -130,12 +130,12 @@ public partial class Inventory : MonoBehaviour
             if (data.button == PointerEventData.InputButton.Left)
             {
                 // show player's loots
-                data.pointerClick.GetComponent<PlayerController>().changeSlot(1);
+                FindObjectOfType<ControlCanvas>().player.changeSlot(1);
 
             }
             else if (data.button == PointerEventData.InputButton.Right)
             {
-                data.pointerClick.GetComponent<PlayerController>().dropWeapon(1);
+                FindObjectOfType<ControlCanvas>().player.dropWeapon(1);
             }
             else
             {
@@ -148,12 +148,12 @@ public partial class Inventory : MonoBehaviour
             if (data.button == PointerEventData.InputButton.Left)
             {
                 // show player's loots
-                data.pointerClick.GetComponent<PlayerController>().changeSlot(2);
+                FindObjectOfType<ControlCanvas>().player.changeSlot(2);
 
             }
             else if (data.button == PointerEventData.InputButton.Right)
             {
-                data.pointerClick.GetComponent<PlayerController>().dropWeapon(2);
+                FindObjectOfType<ControlCanvas>().player.dropWeapon(2);
             }
             else
             {
