@@ -20,7 +20,11 @@ public static class host
         if (server) scenes.game(true);
         else scenes.menu();
         Engine.frame();
-        for (string line; !Engine.quit && (line = Console.ReadLine()) != null;) run(line);
+        for (string line; !Engine.quit && (line = Console.ReadLine()) != null;)
+        {
+            try { run(line); }
+            catch (ArgumentException e) { Console.WriteLine(e.Message); }
+        }
         while (server && !Engine.quit) Engine.frame();
     }
 
@@ -76,7 +80,7 @@ public static class host
         string s = g.name + ": " + (g.activeInHierarchy ? "active" : "inactive");
         string text = g.GetComponent<Text>()?.text ?? g.GetComponent<TextMeshProUGUI>()?.text ?? g.GetComponent<InputField>()?.text;
         if (text != null) s += ", text \"" + text + "\"";
-        if (g.GetComponent<Image>() is Image image) s += ", image " + (image.enabled ? "shown" : "hidden") + " fill " + image.fillAmount + " colour " + image.color;
+        if (g.GetComponent<Image>() is Image image) s += ", image " + image.sprite?.name + (image.enabled ? " shown" : " hidden") + " fill " + image.fillAmount + " colour " + image.color;
         if (g.GetComponent<Button>() is Button button) s += button.interactable ? ", can be pressed" : ", can't be pressed";
         if (!(g.transform is RectTransform)) s += ", at " + g.transform.position;
         return s;

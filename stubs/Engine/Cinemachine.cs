@@ -7,6 +7,7 @@ namespace Cinemachine
     public struct AxisState
     {
         public float Value;
+        public override string ToString() => Value.ToString("0.##");
     }
 
     public class CinemachineFreeLook : MonoBehaviour

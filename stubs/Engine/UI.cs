@@ -64,5 +64,5 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine.AI
 {
-    class navigation { }
+    class NavMesh { }
 }

@@ -28,7 +28,11 @@ public class MenuTests : IDisposable
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + service.port);
     }
 
-    public void Dispose() => service.stop();
+    public void Dispose()
+    {
+        service.stop();
+        File.Delete(PlayerPrefs.file);
+    }
 
     static string text(string name) => play.get<Text>(name).text;
 
