@@ -270,7 +270,7 @@ namespace UnityEngine
     // Casts its particles as a ray along its forward each frame while it plays.
     public class ParticleSystem : Component
     {
-        public float range = 10;
+        float range = 10;
         public bool isPlaying { get; private set; }
         List<ParticleCollisionEvent> collisions = new List<ParticleCollisionEvent>();
         public void Play() => isPlaying = true;
