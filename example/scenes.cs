@@ -14,7 +14,7 @@ public static class scenes
 
     static GameObject make(string name, GameObject parent, params Type[] types)
     {
-        var g = parent == null ? new GameObject(name) : parent.transform is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+        var g = parent?.transform is RectTransform ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
         if (parent != null) g.transform.parent = parent.transform;
         g.transform.localPosition = Vector3.zero;
         foreach (var t in types) g.AddComponent(t);
@@ -73,7 +73,7 @@ public static class scenes
         menu.clientDataCarrier = carrier;
     }
 
-    static RuntimeAnimatorController controller(string name)
+    static AnimatorOverrideController controller(string name)
     {
         AnimatorState state(string n, int layer, float length, string parameter = null, params (string f, float t)[] events)
         {
@@ -88,8 +88,9 @@ public static class scenes
         c.states.Add(state("fallToLand", 0, 0.5f));
         c.states.Add(state("Empty", 1, 1));
         c.states.Add(state("Pickup", 1, 0.5f));
-        c.states.Add(state("DrawGun", 1, 0.6f, null, ("changeWeapon", 0.5f)));
-        c.states[6].behaviours.Add(new audio { clip = clip("drawGun") });
+        var drawGun = state("DrawGun", 1, 0.6f, null, ("changeWeapon", 0.5f));
+        drawGun.behaviours.Add(new audio { clip = clip("drawGun") });
+        c.states.Add(drawGun);
         c.states.Add(state("Reloading", 1, 2, "reloading", ("takeMagToHand", 0.2f), ("dropMagInHand", 0.4f), ("reloadMag", 0.7f)));
         c.states.Add(state("shoot", 1, 0.2f));
         return c;
@@ -139,8 +140,8 @@ public static class scenes
         pc.hips = make("hips", player).at(0, 1, 0).transform;
         pc.weaponSlot1Position = make("weaponSlot1Position", player).at(-0.2f, 1.4f, -0.2f).transform;
         pc.weaponSlot2Position = make("weaponSlot2Position", player).at(0.2f, 1.4f, -0.2f).transform;
-        pc.emptyHand = (AnimatorOverrideController)controller("emptyHand");
-        pc.rifle = (AnimatorOverrideController)controller("rifle");
+        pc.emptyHand = controller("emptyHand");
+        pc.rifle = controller("rifle");
         pc.legsMask = new AvatarMask();
         pc.footsteps = new[] { clip("footstep1"), clip("footstep2") };
         var model = make("model", player, typeof(Animator), typeof(playerAnimPropsManager), typeof(characterAudioManager), typeof(AudioSource));
