@@ -200,6 +200,7 @@ public static class scenes
         var wall = make("wall", null, typeof(Collider), typeof(MeshRenderer), typeof(MeshFilter), typeof(wall)).at(0, 1, 6).sized(4, 2.5f, 0.5f);
         wall.tag = "Wall";
         UnityEngine.Object.Instantiate(rifleData.lootPrefab, new Vector3(-1, 0.1f, 0), Quaternion.identity).name = "rifleLoot";
+        UnityEngine.Object.Instantiate(smgData.lootPrefab, new Vector3(3, 0.1f, 0), Quaternion.identity).name = "smgLoot";
         foreach (var (name, item, count, z) in new[] { ("ammoBox", ammo, 60, 0.6f), ("healthKit", healthKit, 1, -0.6f) })
         {
             var g = make(name, null, typeof(Collider), typeof(MeshRenderer), typeof(MeshFilter), typeof(pickupObject)).at(-1, 0.1f, z).sized(0.3f, 0.2f, 0.3f);

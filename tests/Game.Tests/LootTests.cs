@@ -71,8 +71,10 @@ public class LootTests
     public void a_slot_button_draws_its_gun_and_holsters_the_one_in_hand()
     {
         var player = play.game();
-        drop("SMG");
-        Assert.Contains("[sound] drawGun", play.run("wait 0.1", "click lootRow0", "wait 0.1", "click lootRow0", "wait 0.1", "click weapon2Img", "wait 1"));
+        play.run("click lootRow0", "hold Horizontal 1", "wait 0.5", "release Horizontal", "wait 0.1", "click lootRow0", "wait 0.1");
+        Assert.False(play.exists("smgLoot"));
+        Assert.True(play.find("SMGInBack").activeSelf);
+        Assert.Contains("[sound] drawGun", play.run("click weapon2Img", "wait 1"));
         Assert.Equal(2, player.curSlotNumber);
         Assert.True(play.find("Rifle").activeSelf == false && play.find("SMG").activeSelf);
         Assert.True(play.find("RifleInBack").activeSelf);
