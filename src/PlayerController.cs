@@ -239,9 +239,13 @@ public class PlayerController : NetworkBehaviour
     }
 
     [Command]
-    public void CmdPingShotPlayer(uint netID, int amount)
+    public void CmdPingShotPlayer(uint netID, hitbox.hitBoxType type)
     {
-        getNetworkIdentity(netID).GetComponent<PlayerController>().damage(amount);
+        // the server takes the damage from the hitbox struck, and only for a player within the drawn gun's range
+        NetworkIdentity target = getNetworkIdentity(netID);
+        weapon gun = GetComponentInChildren<weapon>();
+        if (target == null || target.GetComponent<PlayerController>() == null || gun == null || Vector3.Distance(transform.position, target.transform.position) > gun.gunData.shootingRange) return;
+        target.GetComponent<PlayerController>().damage(hitbox.getDamage(type));
     }
 
 
@@ -486,6 +490,7 @@ public class PlayerController : NetworkBehaviour
             if (lootList[i].item == loot)
             {
                 lootList[i].count = lootList[i].count + count;
+                inventory.updateInventory(lootList);
                 return;
             }
         }
@@ -567,6 +572,7 @@ public class PlayerController : NetworkBehaviour
 
             CmdSpawnGun(transform.position, slot1.gunData.gunId);
 
+            slot1.weaponInBack.gameObject.SetActive(false);
             slot1 = null;
             updateActiveGun();
         }
@@ -583,6 +589,7 @@ public class PlayerController : NetworkBehaviour
 
             CmdSpawnGun(transform.position, slot2.gunData.gunId);
 
+            slot2.weaponInBack.gameObject.SetActive(false);
             slot2 = null;
             updateActiveGun();
         }
@@ -609,6 +616,8 @@ public class PlayerController : NetworkBehaviour
     [Command]
     public void CmdRequestDestroy(GameObject go)
     {
+        // only a gun's loot is taken away
+        if (go == null || go.GetComponent<weaponPickup>() == null) return;
         NetworkServer.Destroy(go);
     }
 
@@ -719,7 +728,7 @@ public class PlayerController : NetworkBehaviour
                 {
                     if (playerHit) // if a player got hit
                     {
-                        CmdPingShotPlayer(hit.collider.GetComponentInParent<NetworkIdentity>().netId, hitbox.getDamage(hitBoxType));
+                        CmdPingShotPlayer(hit.collider.GetComponentInParent<NetworkIdentity>().netId, hitBoxType);
                     }
                     currentSlot.FireFx(hit.collider != null, playerHit, hit.point, hit.normal);
                     CmdFire(currentSlot.localId, hit.collider != null, playerHit, hit.point, hit.normal);

@@ -58,8 +58,16 @@ public class mainMenu : MonoBehaviour
                 WWW req = new WWW(urlBase + "updateMenu.php", form);
                 yield return req;
                 Debug.Log(req.text);
-                mainMenuData data = JsonUtility.FromJson<mainMenuData>(req.text);
-                int connectedPort = data.connected_port;
+                int connectedPort = 0;
+                try
+                {
+                    mainMenuData data = JsonUtility.FromJson<mainMenuData>(req.text);
+                    connectedPort = data.connected_port;
+                }
+                catch
+                {
+                    Debug.Log("Error updating menu ");
+                }
                 if (connectedPort > 0)
                 {
                     clientDataCarrier.portNumber = connectedPort;
@@ -191,7 +199,7 @@ public class mainMenu : MonoBehaviour
 
     void updateRegisterPanel()
     {
-        registerBtn.interactable = registerInput.text.Length > 5 && registerInput.text.Length < 100;
+        registerBtn.interactable = registerInput.interactable && registerInput.text.Length > 5 && registerInput.text.Length < 100;
     }
 }
 

@@ -56,6 +56,10 @@ public class serverOpt : MonoBehaviour
                     Application.Quit();
                 }
             }
+            else
+            {
+                t = 0;
+            }
         }
     }
 

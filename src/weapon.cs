@@ -18,6 +18,7 @@ public class weapon : MonoBehaviour
 
 
     private float fireBreakTimer;
+    private IEnumerator muzzleFlashRoutine;
     [Header("Shooter Properties")]
 
     public LayerMask mask;
@@ -49,8 +50,9 @@ public class weapon : MonoBehaviour
     {
         audioSource.PlayOneShot(gunData.fireSFX);
         fireBreakTimer = 0;
-        StopCoroutine(FireMuzzleFlash());
-        StartCoroutine(FireMuzzleFlash());
+        if (muzzleFlashRoutine != null) StopCoroutine(muzzleFlashRoutine);
+        muzzleFlashRoutine = FireMuzzleFlash();
+        StartCoroutine(muzzleFlashRoutine);
         foreach (CinemachineFreeLook cineCam in FindObjectsOfType<CinemachineFreeLook>())
         {
             cineCam.m_YAxis.Value -= Random.Range(0, gunData.verticalRecoil);

@@ -80,6 +80,8 @@ public class LootTests
         Assert.True(play.find("RifleInBack").activeSelf);
         Assert.Equal(player.weaponSlot1Position.localPosition, play.find("RifleInBack").transform.localPosition);
         Assert.True(play.find("weaponSlot2Selected").activeSelf && !play.find("weaponSlot1Selected").activeSelf);
+        play.run("click inventoryBtn", "click weapon1Drop", "wait 0.1");
+        Assert.False(play.find("RifleInBack").activeSelf);
         play.run("click weapon2Img", "wait 1");
         Assert.Equal(0, player.curSlotNumber);
         Assert.Same(player.emptyHand, player.anim.runtimeAnimatorController);

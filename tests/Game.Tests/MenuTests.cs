@@ -36,6 +36,15 @@ public class MenuTests : IDisposable
 
     static string text(string name) => play.get<Text>(name).text;
 
+    // Points the proxy at a port that nothing listens on: every request fails.
+    static void closeProxy()
+    {
+        var closed = new TcpListener(IPAddress.Loopback, 0);
+        closed.Start();
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
+        closed.Stop();
+    }
+
     [Fact]
     public void a_name_of_six_characters_or_more_registers()
     {
@@ -81,7 +90,11 @@ public class MenuTests : IDisposable
     [Fact]
     public void a_match_loads_the_game_scene_and_connects_to_its_port()
     {
-        string output = play.run("type registerInput player_one", "wait 0.1", "click registerBtn", "wait 0.1", "click startMatchBtn", "wait 1.5");
+        play.run("type registerInput player_one", "wait 0.1", "click registerBtn", "wait 0.1", "click startMatchBtn", "wait 0.1");
+        closeProxy();
+        Assert.Contains("Error updating menu", play.run("wait 1"));
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + service.port);
+        string output = play.run("wait 1.5");
         Assert.Contains("Assigning port : 7790", output);
         Assert.Contains("Assigned port : 7790", output);
         var manager = UnityEngine.Object.FindObjectOfType<NetworkManager>();
@@ -94,10 +107,7 @@ public class MenuTests : IDisposable
     [Fact]
     public void register_stays_on_the_panel_when_the_answer_is_not_a_number()
     {
-        var closed = new TcpListener(IPAddress.Loopback, 0);
-        closed.Start();
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
-        closed.Stop();
+        closeProxy();
         play.run("type registerInput player_one", "wait 0.1", "click registerBtn", "wait 0.1");
         Assert.True(play.find("registerPanel").activeSelf);
         Assert.True(play.get<Button>("registerBtn").interactable);
