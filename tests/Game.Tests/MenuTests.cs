@@ -25,8 +25,10 @@ public class MenuTests : IDisposable
     {
         service?.stop();
         service = new matchmaking(0, gameServerPort);
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + service.port);
+        proxyTo(service.port);
     }
+
+    static void proxyTo(int port) => HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
 
     public void Dispose()
     {
@@ -41,7 +43,7 @@ public class MenuTests : IDisposable
     {
         var closed = new TcpListener(IPAddress.Loopback, 0);
         closed.Start();
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port);
+        proxyTo(((IPEndPoint)closed.LocalEndpoint).Port);
         closed.Stop();
     }
 
@@ -93,7 +95,7 @@ public class MenuTests : IDisposable
         play.run("type registerInput player_one", "wait 0.1", "click registerBtn", "wait 0.1", "click startMatchBtn", "wait 0.1");
         closeProxy();
         Assert.Contains("Error updating menu", play.run("wait 1"));
-        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + service.port);
+        proxyTo(service.port);
         string output = play.run("wait 1.5");
         Assert.Contains("Assigning port : 7790", output);
         Assert.Contains("Assigned port : 7790", output);
