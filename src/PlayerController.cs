@@ -75,7 +75,7 @@ public class PlayerController : NetworkBehaviour
     // Special Position ---------------------------------------
     [Header("Special Positions")]
     public float wallClimbAnimationTime = 0.7f;
-    public Vector2 wallClimbPositionDiffer = new Vector3(1, 2);
+    public Vector2 wallClimbPositionDiffer = new Vector2(1, 2);
     public float heightDiffer = 0.2f;
     private Vector3 lastHipsPos = Vector3.zero;
 
@@ -94,7 +94,7 @@ public class PlayerController : NetworkBehaviour
     public bool reloading;
 
     bool climbingWall;
-    bool check1;
+    bool climbFinished;
     bool pickingLoot;
 
     ControlCanvas _cc;
@@ -678,9 +678,8 @@ public class PlayerController : NetworkBehaviour
             return;
         }
 
-        weapon selectedSlot = currentSlot;
-        var firingPos = selectedSlot.firingPosition;
-        var range = selectedSlot.gunData.shootingRange;
+        var firingPos = currentSlot.firingPosition;
+        var range = currentSlot.gunData.shootingRange;
 
         bool trueHit = false; // true when somewhere shot
         hitbox.hitBoxType hitBoxType = hitbox.hitBoxType.Arm;
@@ -849,8 +848,8 @@ public class PlayerController : NetworkBehaviour
                     anim.CrossFadeInFixedTime("WallClimb", 0.1f);
                     cineCam.LookAt = rootMotionCamFollow;
                     cineCam.Follow = rootMotionCamFollow;
-                    transform.position = PlayerControllerHelper.playerPositionNearWall(sensingObject.transform, transform.position, 0.2f) + new Vector3(0, heightDiffer);
-                    transform.eulerAngles = PlayerControllerHelper.getWallRotation(sensingObject.transform, transform.position);
+                    transform.position = PlayerControllerHelper.playerPositionNearWall(sensingObject, transform.position, 0.2f) + new Vector3(0, heightDiffer);
+                    transform.eulerAngles = PlayerControllerHelper.getWallRotation(sensingObject, transform.position);
                 }
                 else
                 {
@@ -960,7 +959,7 @@ public class PlayerController : NetworkBehaviour
             aimToggle(false);
             if (anim.GetCurrentAnimatorStateInfo(0).normalizedTime > wallClimbAnimationTime)
             {
-                if (!check1)
+                if (!climbFinished)
                 {
                     cineCam.LookAt = normalCamFollow;
                     cineCam.Follow = normalCamFollow;
@@ -968,14 +967,14 @@ public class PlayerController : NetworkBehaviour
                     anim.CrossFadeInFixedTime("Idle", 0.01f);
                     transform.position = lastHipsPos - new Vector3(0, 0.25f, 0) + new Vector3(0, heightDiffer);
                     controller.enabled = true;
-                    check1 = true;
+                    climbFinished = true;
                 }
             }
             else
             {
                 
                 // also climbingPosition could be in here, but can't use locked position at the beginning
-                check1 = false;
+                climbFinished = false;
                 lastHipsPos = hips.position;
             }
         }
