@@ -30,8 +30,8 @@ public class joystick : MonoBehaviour
         PointerEventData p = e as PointerEventData;
         if (dragging)
         {
-            Vector2 magnitude = new Vector2((p.position.x - startPos.x) / (senstivity), (p.position.y - startPos.y) / (senstivity));
-            input = magnitude.magnitude > 1 ? magnitude.normalized : magnitude;
+            Vector2 offset = new Vector2((p.position.x - startPos.x) / (senstivity), (p.position.y - startPos.y) / (senstivity));
+            input = offset.magnitude > 1 ? offset.normalized : offset;
             joystickObj.transform.GetChild(0).GetComponent<RectTransform>().localPosition = input * joystickObj.GetComponent<RectTransform>().sizeDelta / 2;
         }
     }

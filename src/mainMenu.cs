@@ -165,17 +165,17 @@ public class mainMenu : MonoBehaviour
         WWW loginReq = new WWW(urlBase + "login.php", form);
         yield return loginReq;
 
-        int resulID = 0;
+        int resultID = 0;
         try
         {
-            resulID = int.Parse(loginReq.text);
+            resultID = int.Parse(loginReq.text);
         }
         catch
         {
             Debug.Log("Error logging ");
         }
 
-        if (resulID == 7)
+        if (resultID == 7)
         {
             registerPanel.SetActive(false);
             greetingsText.text = greetingsText.text.Replace("{playerName}", PlayerPrefs.GetString("username"));

@@ -40,7 +40,7 @@ public class serverOpt : MonoBehaviour
             FindObjectOfType<IgnoranceThreaded>().CommunicationPort = portNumber;
             FindObjectOfType<IgnoranceThreaded>().ServerBindAddress = "127.0.0.1";
             FindObjectOfType<NetworkManager>().StartServer();
-            StartCoroutine(update());
+            StartCoroutine(removeMeshes());
         }
     }
     void Update()
@@ -63,7 +63,7 @@ public class serverOpt : MonoBehaviour
         }
     }
 
-    IEnumerator update()
+    IEnumerator removeMeshes()
     {
         while (true)
         {
