@@ -30,7 +30,7 @@ public partial class Inventory : MonoBehaviour
         for (int i = 0; i < items.Length; i++)
         {
             int id = i;
-            items[id].GetComponent<Button>().onClick.AddListener(() =>
+            items[id].onClick.AddListener(() =>
             {
                 setSelectedItemIndex(id);
             });

@@ -66,7 +66,7 @@ public class weapon : MonoBehaviour
         {
             if (!playerHit)
             {
-                GameObject hit = Instantiate(decal, hitPoint, Quaternion.FromToRotation(Vector3.up, hitNormal));
+                Instantiate(decal, hitPoint, Quaternion.FromToRotation(Vector3.up, hitNormal));
             }
             else
             {
